@@ -19,7 +19,6 @@ using System.Drawing.Printing;
 using Dalreza.BradenexBarcode;
 using BradeNex.Framework.Form;
 using System.IO;
-using BradeNex.Framework.Printer;
 using Dalreza.DLabel;
 
 namespace Bradenex.DLabel
@@ -188,7 +187,7 @@ namespace Bradenex.DLabel
             dtStart = DateTime.Now;
             // The printer name that means image output is a special value. Image output uses the
             // label's own point value as dpi instead of the printer's dpi.
-            if (printerName.Equals(ProjectConfig.MasoPrintToImage))
+            if (printerName.Equals(ProjectConfig.ValdalioPrintToImage))
             {
                 this.dpiX = this.labelPoint;
                 this.dpiY = this.labelPoint;

@@ -1,10 +1,6 @@
 using BradeNex.Framework.Misc;
 using BradeNex.Framework.Util;
 using BrireNor.Config;
-using BrireNor.Producer.Data;
-using BrireNor.Producer.Service;
-using BrireNor.Producer;
-using BrireNor.Producer.Data.Service;
 using Microsoft.Web.WebView2.WinForms;
 using PrintWorker.Service;
 using System;

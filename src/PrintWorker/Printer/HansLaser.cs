@@ -29,7 +29,7 @@ namespace PrintWorker.Printer
             }
             else
             {
-                Log.Error("打印设备（" + dPrinter.Model + "）的设备类型（" + dPrinter.Model + "）暂不支持，请与软件提供商联系。");
+                Log.Error("打印设备（" + dPrinter.Name + "）的设备类型（" + dPrinter.Model + "）暂不支持，请与软件提供商联系。");
             }
         }
 
