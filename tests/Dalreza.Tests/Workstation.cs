@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -37,8 +38,14 @@ namespace Dalreza.Tests
 
         public readonly string AppPath;
         public readonly string Prefix;
-        public readonly Dictionary<string, int> DevicePorts = new Dictionary<string, int>();
+        public readonly string RepoRoot;
+        public readonly string Cloud;
+        public readonly string WorkDir = Path.Combine(Path.GetTempPath(), "dalreza-ws-" + Guid.NewGuid().ToString("N"));
+        public readonly string DevicesLog;
+        public readonly string NetUseLog;
         public readonly Thread UiThread;
+        public readonly List<string> LogLines = new List<string>();
+        private readonly List<Process> standIns = new List<Process>();
         public FormPrintWorkstation Form { get { return ProjectConfig.FormPW; } }
 
         public Workstation()
@@ -50,13 +57,55 @@ namespace Dalreza.Tests
                 if (Directory.Exists(Path.Combine(AppPath, dir))) Directory.Delete(Path.Combine(AppPath, dir), true);
             }
             Directory.CreateDirectory(Path.Combine(AppPath, "config"));
+            Directory.CreateDirectory(WorkDir);
+            RepoRoot = AppPath;
+            while (!Directory.Exists(Path.Combine(RepoRoot, "stubs"))) RepoRoot = Path.GetDirectoryName(RepoRoot);
+
+            // the stand-ins: the print cloud, the TCP devices and net.exe on PATH
+            int cloudPort = FreePort(), videoJet = FreePort(), hans = FreePort(), gxy = FreePort();
+            Cloud = "http://127.0.0.1:" + cloudPort;
+            DevicesLog = Path.Combine(WorkDir, "devices.log");
+            NetUseLog = Path.Combine(WorkDir, "net_use.log");
+            StartStandIn("stubs/print_cloud/server.py " + cloudPort, cloudPort);
+            StartStandIn("stubs/devices/devices.py --videojet " + videoJet + " --hans " + hans + " --gxy " + gxy + " --log " + DevicesLog, gxy);
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(RepoRoot, "stubs", "net") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("NET_USE_LOG", NetUseLog);
+
             Prefix = "http://127.0.0.1:" + FreePort() + "/";
-            File.WriteAllText(Path.Combine(AppPath, "config", "config.ini"), "auto_hide_to_tray=false\nprefix=" + Prefix + "\n");
+            File.WriteAllText(Path.Combine(AppPath, "config", "config.ini"), "auto_hide_to_tray=false\nprefix=" + Prefix + "\n"
+                + "BradeNexSV=" + Cloud + "/BradeNexSV\nBradeNexUI=" + Cloud + "/BradeNexUI\n"
+                + "url_preview_pw=" + Cloud + "/BradeNexUI/framework/control/DLabel/form/preview_pw.html\n");
+            File.WriteAllText(Path.Combine(AppPath, "config", "printer.ini"), JsonSerializer.Serialize(new object[] {
+                new { Name = "File Printer", Brand = "File", Model = "text", DataFormat = "Raw", Path = WorkDir, FileType = "csv", Separator = ";", IgnoreHeader = true, CharSet = "UTF-8" },
+                new { Name = "VideoJet Laser", Brand = "VideoJet", Model = "Laser", DataFormat = "Raw", Ip = "127.0.0.1", Port = videoJet },
+                new { Name = "Hans Laser", Brand = "Hans", Model = "Laser", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
+                new { Name = "Hans PrisaTor", Brand = "Hans", Model = "Laser_PrisaTor", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
+                new { Name = "GXY UV", Brand = "GXY", Model = "UV", DataFormat = "Raw", Ip = "127.0.0.1", Port = gxy, AutoClear = true, AutoPrint = true },
+                new { Name = "Hans Dot", Brand = "Hans", Model = "Dot", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
+                new { Name = "Zebra ZT", Brand = "Zebra", Model = "ZT", DataFormat = "Raw" } }));
+            BradeNex.Framework.Util.Log.RegistLogInterceptor((type, line) => { lock (LogLines) LogLines.Add(line); });
 
             UiThread = new Thread(() => typeof(FormPrintWorkstation).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "start" } }));
             UiThread.SetApartmentState(ApartmentState.STA);
             UiThread.Start();
             WaitFor(() => { try { return Get("demo/abc").Contains("true"); } catch (Exception) { return false; } }, "the HTTP server");
+        }
+
+        private void StartStandIn(string script, int port)
+        {
+            Process process = Process.Start(new ProcessStartInfo("python3", script) { WorkingDirectory = RepoRoot, UseShellExecute = false });
+            standIns.Add(process);
+            WaitFor(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; } }, script);
+        }
+
+        /// <summary>
+        /// Waits for a log line that holds the text.
+        /// </summary>
+        public string WaitForLog(string text)
+        {
+            string found = null;
+            WaitFor(() => { lock (LogLines) found = LogLines.FirstOrDefault(l => l.Contains(text)); return found != null; }, "log: " + text);
+            return found;
         }
 
         public static int FreePort()
@@ -122,6 +171,22 @@ namespace Dalreza.Tests
             Answer(f => f.GetType().Name.Contains("MessageBox"), f => f.DialogResult = result);
         }
 
+        /// <summary>
+        /// Types the path into an open or save file dialog and confirms it.
+        /// </summary>
+        public void AnswerFileDialog(string title, string path)
+        {
+            Answer(f => f.Text == title, f =>
+            {
+                List<Control> controls = new List<Control>();
+                Action<Control> walk = null;
+                walk = c => { foreach (Control child in c.Controls) { controls.Add(child); walk(child); } };
+                walk(f);
+                controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
+            });
+        }
+
         public void Dispose()
         {
             if (UiThread.IsAlive)
@@ -129,6 +194,10 @@ namespace Dalreza.Tests
                 ProjectConfig.FLAG_SYSTEM_CLOSE = true;
                 OnUi(() => Form.Close());
                 UiThread.Join(10000);
+            }
+            foreach (Process process in standIns)
+            {
+                if (!process.HasExited) process.Kill();
             }
         }
     }

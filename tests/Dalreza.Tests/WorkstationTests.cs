@@ -79,15 +79,15 @@ namespace Dalreza.Tests
             ws.Answer(f => f is FormConfig, f =>
             {
                 ((CheckBox)f.Controls["chkDebug"]).Checked = true;
-                f.Controls["txtBradeNexSV"].Text = "http://127.0.0.1:9/BradeNexSV";
-                f.Controls["txtUrlClientUpgrade"].Text = "http://127.0.0.1:9/upgrade";
+                f.Controls["txtBradeNexSV"].Text = ws.Cloud + "/SV";
+                f.Controls["txtUrlClientUpgrade"].Text = ws.Cloud + "/upgrade";
                 ((Button)f.Controls["btnOK"]).PerformClick();
             });
-            Workstation.WaitFor(() => ConfigIni().Contains("BradeNexSV=http://127.0.0.1:9/BradeNexSV"), "config.ini");
+            Workstation.WaitFor(() => ConfigIni().Contains("BradeNexSV=" + ws.Cloud + "/SV"), "config.ini");
             Assert.Contains("auto_hide_to_tray=false", ConfigIni());
             Assert.Contains("debug=false", ConfigIni());
             Assert.True(ProjectConfig.DEBUG);
-            Assert.Contains("url_upgrade_path=http://127.0.0.1:9/upgrade", File.ReadAllText(Path.Combine(ws.AppPath, "upgrade", "local.ini")));
+            Assert.Contains("url_upgrade_path=" + ws.Cloud + "/upgrade", File.ReadAllText(Path.Combine(ws.AppPath, "upgrade", "local.ini")));
             ProjectConfig.DEBUG = false;
         }
 
@@ -170,16 +170,16 @@ namespace Dalreza.Tests
         public void SetUpgradeWithTheSameVersionWritesSettings()
         {
             JsonElement answer = ws.Call("Common/SetUpgrade", new Dictionary<string, string> {
-                { "version", ProjectConfig.Version }, { "urlUpgradePath", "http://127.0.0.1:9/up2" }, { "BradeNexSV", "http://127.0.0.1:9/sv" },
-                { "BradeNexUI", "http://127.0.0.1:9/ui" }, { "jsVer", "7" }, { "urlPreviewPW", "http://127.0.0.1:9/preview_pw.html" } });
+                { "version", ProjectConfig.Version }, { "urlUpgradePath", ws.Cloud + "/up2" }, { "BradeNexSV", ws.Cloud + "/sv" },
+                { "BradeNexUI", ws.Cloud + "/ui" }, { "jsVer", "7" }, { "urlPreviewPW", ws.Cloud + "/ui/preview_pw.html" } });
             Assert.True(answer.GetProperty("ok").GetBoolean());
             Assert.False(answer.GetProperty("upgrade").GetBoolean());
             string ini = ConfigIni();
-            Assert.Contains("BradeNexSV=http://127.0.0.1:9/sv", ini);
-            Assert.Contains("BradeNexUI=http://127.0.0.1:9/ui", ini);
+            Assert.Contains("BradeNexSV=" + ws.Cloud + "/sv", ini);
+            Assert.Contains("BradeNexUI=" + ws.Cloud + "/ui", ini);
             Assert.Contains("ui_js_ver=7", ini);
-            Assert.Contains("url_preview_pw=http://127.0.0.1:9/preview_pw.html", ini);
-            Assert.Contains("url_upgrade_path=http://127.0.0.1:9/up2", File.ReadAllText(Path.Combine(ws.AppPath, "upgrade", "local.ini")));
+            Assert.Contains("url_preview_pw=" + ws.Cloud + "/ui/preview_pw.html", ini);
+            Assert.Contains("url_upgrade_path=" + ws.Cloud + "/up2", File.ReadAllText(Path.Combine(ws.AppPath, "upgrade", "local.ini")));
         }
 
         [Fact]

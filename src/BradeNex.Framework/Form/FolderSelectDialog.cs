@@ -1,12 +1,15 @@
+using System.IO;
 using System.Windows.Forms;
 
 namespace BradeNex.Framework.Form
 {
     /// <summary>
-    /// 选择文件夹的对话框
+    /// 选择文件夹的对话框：打开文件对话框，进入目标文件夹后确定（也可直接输入文件夹路径）
     /// </summary>
     public class FolderSelectDialog
     {
+        private const string FOLDER_SELECTION = "选择此文件夹";
+
         public string Title { get; set; }
 
         /// <summary>
@@ -19,12 +22,16 @@ namespace BradeNex.Framework.Form
         /// </summary>
         public bool ShowDialog()
         {
-            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+            using (OpenFileDialog dialog = new OpenFileDialog())
             {
-                dialog.Description = Title;
-                dialog.SelectedPath = FileName ?? "";
+                dialog.Title = Title;
+                dialog.CheckFileExists = false;
+                dialog.CheckPathExists = true;
+                dialog.ValidateNames = false;
+                dialog.FileName = FOLDER_SELECTION;
+                if (!string.IsNullOrEmpty(FileName)) dialog.InitialDirectory = FileName;
                 if (dialog.ShowDialog() != DialogResult.OK) return false;
-                FileName = dialog.SelectedPath;
+                FileName = Directory.Exists(dialog.FileName) ? dialog.FileName : Path.GetDirectoryName(dialog.FileName);
                 return true;
             }
         }

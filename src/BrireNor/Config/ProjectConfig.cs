@@ -185,7 +185,10 @@ namespace BrireNor.Config
             // The flag is set before Application.Exit so that code checking it during shutdown can
             // tell a deliberate close apart.
             FLAG_SYSTEM_CLOSE = true;
-            Application.Exit();
+            // Exit runs on the workstation's UI thread: Mono's Application.Exit closes only the
+            // calling thread's message loop.
+            if (FormPW != null && FormPW.InvokeRequired) FormPW.Invoke(new Action(Application.Exit));
+            else Application.Exit();
         }
 
         #region config.ini

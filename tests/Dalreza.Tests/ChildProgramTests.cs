@@ -1,0 +1,45 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using Xunit;
+
+namespace Dalreza.Tests
+{
+    public class ChildProgramTests
+    {
+        [Fact]
+        public void PlainStartAndNewVersionComeBackUpThroughTheUpgradeProgram()
+        {
+            using (ChildProgram program = new ChildProgram())
+            {
+                Assert.True(program.Start("Dalreza.exe").WaitForExit(30000));
+                Workstation.WaitFor(() => program.Restarted().Length == 1 && program.Answers(), "the program started by the upgrade program");
+
+                string answer = program.Post("Common/SetUpgrade", "version=9.9.9&urlUpgradePath=&BradeNexSV=&BradeNexUI=&jsVer=&urlPreviewPW=");
+                Assert.Contains("\"upgrade\":true", answer);
+                Workstation.WaitFor(() => program.Restarted().Length == 2, "the second start");
+                int first = program.Restarted()[0];
+                Workstation.WaitFor(() => { try { return Process.GetProcessById(first).HasExited; } catch (ArgumentException) { return true; } }, "the old program to exit");
+                Workstation.WaitFor(program.Answers, "the program to come back up");
+            }
+        }
+
+        [Fact]
+        public void PrintDLabelPrintsTheLabelToThePdfPrinter()
+        {
+            using (ChildProgram program = new ChildProgram())
+            {
+                program.Start("Dalreza.exe start");
+                Workstation.WaitFor(program.Answers, "the program");
+                DateTime start = DateTime.Now;
+                string label = System.IO.File.ReadAllText(System.IO.Path.Combine(WorkstationTests.RepoRoot(), "stubs", "print_cloud", "files", "demo_label.json"));
+                string data = "[{\"name\":\"Hello PDF\",\"code\":\"{\\\"value\\\":\\\"PDF-123\\\",\\\"text\\\":\\\"PDF-123\\\"}\"}]";
+                string answer = program.Post("WebPrint/PrintDLabel", "printerName=PDF&labelCode=DEMO&labelString=" + WebUtility.UrlEncode(label) + "&dataString=" + WebUtility.UrlEncode(data));
+                Assert.Contains("\"ok\":true", answer);
+                string text = WorkstationTests.PdfText(start);
+                Assert.Contains("Hello PDF", text);
+                Assert.Contains("PDF-123", text);
+            }
+        }
+    }
+}
