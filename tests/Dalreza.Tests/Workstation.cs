@@ -46,6 +46,7 @@ namespace Dalreza.Tests
         public readonly Thread UiThread;
         public readonly List<string> LogLines = new List<string>();
         private readonly List<Process> standIns = new List<Process>();
+        private readonly HashSet<Form> answered = new HashSet<Form>();
         public FormPrintWorkstation Form { get { return ProjectConfig.FormPW; } }
 
         public Workstation()
@@ -162,8 +163,31 @@ namespace Dalreza.Tests
         public void Answer(Func<Form, bool> fits, Action<Form> act)
         {
             Form found = null;
-            WaitFor(() => (found = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && fits(f))) != null, "a dialog");
-            found.Invoke(new Action(() => act(found)));
+            try
+            {
+                WaitFor(() => (found = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && !answered.Contains(f) && !f.IsDisposed && f.Visible && fits(f))) != null, "a dialog");
+            }
+            catch (TimeoutException)
+            {
+                throw new TimeoutException("no dialog among " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text + ":" + f.Visible + ":" + answered.Contains(f))));
+            }
+            answered.Add(found);
+            // A dialog that a worker thread shows waits, under Mono, for a wake-up that another
+            // thread's message loop may take first: it is nudged until it closes.
+            found.BeginInvoke(new Action(() => act(found)));
+            WaitFor(() =>
+            {
+                try
+                {
+                    if (found.IsDisposed || !found.Visible) return true;
+                    found.BeginInvoke(new Action(() => { }));
+                    return false;
+                }
+                catch (InvalidOperationException)
+                {
+                    return true;
+                }
+            }, "the dialog to close");
         }
 
         public void AnswerMessageBox(DialogResult result)
