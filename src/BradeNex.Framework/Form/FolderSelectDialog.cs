@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 
@@ -22,6 +23,10 @@ namespace BradeNex.Framework.Form
         /// </summary>
         public bool ShowDialog()
         {
+            // 在主窗体的界面线程上显示：打印线程不是 STA 线程
+            System.Windows.Forms.Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            if (main != null && main.InvokeRequired) return (bool)main.Invoke(new Func<bool>(ShowDialog));
+
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
                 dialog.Title = Title;

@@ -61,7 +61,9 @@ namespace PrintWorker.Printer
                     FileName = System.DateTime.Now.ToString("MM-dd HH_mm_ss")
                 };
                 string fileName;
-                if (saveFileDialog.ShowDialog(ProjectConfig.FormPW) == System.Windows.Forms.DialogResult.OK)
+                // 对话框在工作站的界面线程上显示：打印线程不是 STA 线程
+                if ((System.Windows.Forms.DialogResult)ProjectConfig.FormPW.Invoke(new Func<System.Windows.Forms.DialogResult>(
+                    () => saveFileDialog.ShowDialog(ProjectConfig.FormPW))) == System.Windows.Forms.DialogResult.OK)
                 {
                     fileName = saveFileDialog.FileName;
                 }
