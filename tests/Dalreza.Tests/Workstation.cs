@@ -172,8 +172,8 @@ namespace Dalreza.Tests
                 throw new TimeoutException("no dialog among " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text + ":" + f.Visible + ":" + answered.Contains(f))));
             }
             answered.Add(found);
-            // A dialog that a worker thread shows waits, under Mono, for a wake-up that another
-            // thread's message loop may take first: it is nudged until it closes.
+            // Under Mono a modal loop may wait for a wake-up that another thread's message loop
+            // took first: the dialog is nudged until it closes.
             found.BeginInvoke(new Action(() => act(found)));
             WaitFor(() =>
             {
