@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
@@ -47,21 +46,12 @@ namespace Dalreza.Tests
             return dir;
         }
 
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public void HttpServerRoutesParametersAndAnswersJsonFilesOr404()
         {
             string webRoot = TempDir();
             File.WriteAllText(Path.Combine(webRoot, "page.html"), "<p>hello</p>");
-            string prefix = "http://127.0.0.1:" + FreePort() + "/";
+            string prefix = "http://127.0.0.1:" + Workstation.FreePort() + "/";
             new HttpServer().Start(new List<string> { prefix }, Assembly.GetExecutingAssembly(), webRoot);
 
             using (HttpClient client = new HttpClient())

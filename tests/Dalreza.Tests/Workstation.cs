@@ -59,8 +59,7 @@ namespace Dalreza.Tests
             }
             Directory.CreateDirectory(Path.Combine(AppPath, "config"));
             Directory.CreateDirectory(WorkDir);
-            RepoRoot = AppPath;
-            while (!Directory.Exists(Path.Combine(RepoRoot, "stubs"))) RepoRoot = Path.GetDirectoryName(RepoRoot);
+            RepoRoot = WorkstationTests.RepoRoot();
 
             // the stand-ins: the print cloud, the TCP devices and net.exe on PATH
             int cloudPort = FreePort(), videoJet = FreePort(), hans = FreePort(), gxy = FreePort();
