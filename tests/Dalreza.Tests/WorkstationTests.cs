@@ -170,7 +170,7 @@ namespace Dalreza.Tests
         public void SetUpgradeWithTheSameVersionWritesSettings()
         {
             JsonElement answer = ws.Call("Common/SetUpgrade", new Dictionary<string, string> {
-                { "version", ProjectConfig.Version }, { "urlUpgradePath", ws.Cloud + "/up2" }, { "BradeNexSV", ws.Cloud + "/sv" },
+                { "version", "1.0.0.0" }, { "urlUpgradePath", ws.Cloud + "/up2" }, { "BradeNexSV", ws.Cloud + "/sv" },
                 { "BradeNexUI", ws.Cloud + "/ui" }, { "jsVer", "7" }, { "urlPreviewPW", ws.Cloud + "/ui/preview_pw.html" } });
             Assert.True(answer.GetProperty("ok").GetBoolean());
             Assert.False(answer.GetProperty("upgrade").GetBoolean());
