@@ -32,7 +32,7 @@ namespace Dalreza.Tests
                 program.Start("Dalreza.exe start");
                 Workstation.WaitFor(program.Answers, "the program");
                 DateTime start = DateTime.Now;
-                string label = System.IO.File.ReadAllText(System.IO.Path.Combine(WorkstationTests.RepoRoot(), "stubs", "print_cloud", "files", "demo_label.json"));
+                string label = WorkstationTests.Label();
                 string data = "[{\"name\":\"Hello PDF\",\"code\":\"{\\\"value\\\":\\\"PDF-123\\\",\\\"text\\\":\\\"PDF-123\\\"}\"}]";
                 string answer = program.Post("WebPrint/PrintDLabel", "printerName=PDF&labelCode=DEMO&labelString=" + WebUtility.UrlEncode(label) + "&dataString=" + WebUtility.UrlEncode(data));
                 Assert.Contains("\"ok\":true", answer);

@@ -3,6 +3,7 @@ using System.Drawing;
 using Dalreza.BradenexBarcode;
 using Xunit;
 using ZXing;
+using ZXing.Common;
 
 namespace Dalreza.Tests
 {
@@ -27,14 +28,24 @@ namespace Dalreza.Tests
         private static Result Decode(string value, string codeSet, bool isGS1)
         {
             using (Bitmap image = Code128.GetImage(value, codeSet, isGS1, 600, 60, Color.Black, Color.White, "", 0))
-            using (Bitmap framed = new Bitmap(640, 100))
+            {
+                return DecodeFramed(image, new DecodingOptions { TryHarder = true, AssumeGS1 = isGS1, PossibleFormats = new[] { BarcodeFormat.CODE_128 } });
+            }
+        }
+
+        /// <summary>
+        /// Decodes the image on a white frame of 20 pixels, the quiet zone that a reader needs.
+        /// </summary>
+        internal static Result DecodeFramed(Bitmap image, DecodingOptions options)
+        {
+            using (Bitmap framed = new Bitmap(image.Width + 40, image.Height + 40))
             {
                 using (Graphics g = Graphics.FromImage(framed))
                 {
                     g.Clear(Color.White);
                     g.DrawImage(image, 20, 20, image.Width, image.Height);
                 }
-                return new BarcodeReader { Options = { TryHarder = true, AssumeGS1 = isGS1, PossibleFormats = new[] { BarcodeFormat.CODE_128 } } }.Decode(framed);
+                return new BarcodeReader { Options = options }.Decode(framed);
             }
         }
 

@@ -26,7 +26,7 @@ namespace Dalreza.Tests
             return root;
         }
 
-        private static string Label()
+        internal static string Label()
         {
             return File.ReadAllText(Path.Combine(RepoRoot(), "stubs", "print_cloud", "files", "demo_label.json"));
         }
@@ -91,9 +91,14 @@ namespace Dalreza.Tests
         {
             using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(file))
             {
-                ZXing.Result result = new ZXing.BarcodeReader { Options = { TryHarder = true } }.Decode(image);
-                return result == null ? null : result.Text;
+                return DecodeText(image);
             }
+        }
+
+        private static string DecodeText(System.Drawing.Bitmap image)
+        {
+            ZXing.Result result = Code128Tests.DecodeFramed(image, new ZXing.Common.DecodingOptions { TryHarder = true });
+            return result == null ? null : result.Text;
         }
 
         [Fact]

@@ -10,7 +10,6 @@ using Dalreza.Config;
 using Dalreza.PrintWorker;
 using PrintWorker.Service;
 using Xunit;
-using ZXing;
 
 namespace Dalreza.Tests
 {
@@ -114,16 +113,8 @@ namespace Dalreza.Tests
             Assert.True(answer.GetProperty("ok").GetBoolean(), answer.ToString());
             string base64 = answer.GetProperty("base64").GetString().Substring("data:image/png;base64,".Length);
             using (Bitmap image = new Bitmap(new MemoryStream(Convert.FromBase64String(base64))))
-            using (Bitmap framed = new Bitmap(image.Width + 40, image.Height + 40))
             {
-                using (Graphics g = Graphics.FromImage(framed))
-                {
-                    g.Clear(Color.White);
-                    g.DrawImage(image, 20, 20, image.Width, image.Height);
-                }
-                BarcodeReader reader = new BarcodeReader { Options = { TryHarder = true } };
-                Result result = reader.Decode(framed);
-                return result == null ? null : result.Text;
+                return DecodeText(image);
             }
         }
 
