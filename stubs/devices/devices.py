@@ -72,7 +72,7 @@ class Hans(Device):
             if values == "":
                 return "\u0002$Receive_Error\u0003"
             self.state["data"] = values
-            return "\u0002Receive_OK\u0003"
+            return "\u0002$Receive_OK\u0003"
         if text == "\u0002$MarkStart_\u0003":
             if "data" not in self.state:
                 return "\u0002$MarkStart_Error\u0003"

@@ -1,6 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Dalreza.Tests
@@ -21,6 +25,41 @@ namespace Dalreza.Tests
                 int first = program.Restarted()[0];
                 Workstation.WaitFor(() => { try { return Process.GetProcessById(first).HasExited; } catch (ArgumentException) { return true; } }, "the old program to exit");
                 Workstation.WaitFor(program.Answers, "the program to come back up");
+            }
+        }
+
+        [Fact]
+        public void AutoHideToTrayKeepsTheWindowHidden()
+        {
+            using (ChildProgram program = new ChildProgram())
+            {
+                File.WriteAllText(Path.Combine(program.App, "config", "config.ini"), "auto_hide_to_tray=true\nprefix=" + program.Prefix + "\n");
+                string[] others = Windows();
+                program.Start("Dalreza.exe start");
+                Workstation.WaitFor(program.Answers, "the program");
+                Thread.Sleep(2000);
+                string[] mine = Windows().Except(others).ToArray();
+                Assert.NotEmpty(mine);
+                foreach (string window in mine)
+                {
+                    Assert.Contains("IsUnMapped", Run("xwininfo", "-id " + window));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The ids of the workstation's windows on the display.
+        /// </summary>
+        private static string[] Windows()
+        {
+            return Regex.Matches(Run("xwininfo", "-root -tree"), @"(0x[0-9a-f]+) ""Alpsw").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        private static string Run(string program, string arguments)
+        {
+            using (Process process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                return process.StandardOutput.ReadToEnd();
             }
         }
 

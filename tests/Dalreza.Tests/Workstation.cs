@@ -81,6 +81,8 @@ namespace Dalreza.Tests
                 new { Name = "Hans Laser", Brand = "Hans", Model = "Laser", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
                 new { Name = "Hans PrisaTor", Brand = "Hans", Model = "Laser_PrisaTor", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
                 new { Name = "GXY UV", Brand = "GXY", Model = "UV", DataFormat = "Raw", Ip = "127.0.0.1", Port = gxy, AutoClear = true, AutoPrint = true },
+                new { Name = "Hans Laser", Brand = "Hans", Model = "Laser_PrisaTor", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
+                new { Brand = "File", Model = "text", DataFormat = "Raw" },
                 new { Name = "Hans Dot", Brand = "Hans", Model = "Dot", DataFormat = "Raw", Ip = "127.0.0.1", Port = hans },
                 new { Name = "Zebra ZT", Brand = "Zebra", Model = "ZT", DataFormat = "Raw" } }));
             BradeNex.Framework.Util.Log.RegistLogInterceptor((type, line) => { lock (LogLines) LogLines.Add(line); });

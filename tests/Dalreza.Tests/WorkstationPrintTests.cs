@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using BrireNor.Config;
@@ -82,7 +83,9 @@ namespace Dalreza.Tests
         public void PrintDLabelToTheImageWriterSavesOneBitmapASheet()
         {
             string data = "[" + Record("Image 1", "IMG-1", ws.Cloud + "/files/logo.png") + "," + Record("Image 2", "IMG-2", ws.Cloud + "/files/logo.png") + "]";
-            string dir = PrintToImages("WebPrint/PrintDLabel", new Dictionary<string, string> { { "labelString", Label() }, { "dataString", data } }, "2.bmp");
+            // the elements leave out textAlign and verticalAlign, and the logo is zoomed
+            string label = Regex.Replace(Label(), "\"(textAlign|verticalAlign)\": \"\\w+\",\\s*", "").Replace("\"stretch\"", "\"zoom\"");
+            string dir = PrintToImages("WebPrint/PrintDLabel", new Dictionary<string, string> { { "labelString", label }, { "dataString", data } }, "2.bmp");
             Assert.Equal(new[] { "1.bmp", "2.bmp" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Equal("IMG-2", DecodeImage(Path.Combine(dir, "2.bmp")));
         }
@@ -144,9 +147,11 @@ namespace Dalreza.Tests
         public void DedicatedPrintPathsLogWhatTheyCannotPrint()
         {
             Print("WebPrint/PrintDLabelRaw", "Zebra ZT", new Dictionary<string, string> { { "labelString", "{}" }, { "dataString", RAW_ROWS } });
-            ws.WaitForLog("打印设备（Zebra ZT）的设备品牌（Zebra）暂不支持");
+            Assert.Contains("打印失败", ws.WaitForLog("打印设备（Zebra ZT）的设备品牌（Zebra）暂不支持"));
             Print("WebPrint/PrintDLabelRaw", "Hans Dot", new Dictionary<string, string> { { "labelString", "{}" }, { "dataString", RAW_ROWS } });
             ws.WaitForLog("打印设备（Hans Dot）的设备类型（Dot）暂不支持");
+            Print("WebPrint/PrintDLabelRaw", "Hans Laser", new Dictionary<string, string> { { "labelString", "{}" }, { "dataString", "[[\"name\"],[\"\"]]" } });
+            Assert.Contains("[ERROR]", ws.WaitForLog("打印数据发送失败：数据非法或格式不正确"));
             Print("WebPrint/PrintDLabelRaw", "VideoJet Laser", new Dictionary<string, string> { { "labelString", "{}" }, { "dataString", "[[\"name\"]]" } });
             ws.WaitForLog("没有有效的打印数据");
             Print("WebPrint/PrintDLabelRaw", "GXY UV", new Dictionary<string, string> {
@@ -183,6 +188,12 @@ namespace Dalreza.Tests
             Assert.Contains("name: Washer", PdfText(start));
             ws.OnUi(() => Assert.Equal("Demo BarTender label", preview.Controls["lblLabelSummary"].Text));
 
+            Dalreza.Config.BarTenderPreview.frmBtPreview.FLAG_BARTENDER_OK = false;
+            JsonElement noEngine = ws.Call("LabelPrint/Print", new Dictionary<string, string> {
+                { "server", ws.Cloud + "/BradeNexSV" }, { "tenantId", "T1" }, { "code", "BT-001" }, { "printerName", "PDF" }, { "data", "[[\"name\"],[\"Nut\"]]" } });
+            Dalreza.Config.BarTenderPreview.frmBtPreview.FLAG_BARTENDER_OK = true;
+            Assert.False(noEngine.GetProperty("ok").GetBoolean());
+
             Assert.True(ws.Call("LabelPrint/ClosePreview", new Dictionary<string, string>()).GetProperty("ok").GetBoolean());
             ws.OnUi(() => Assert.False(preview.Visible));
         }
@@ -194,6 +205,11 @@ namespace Dalreza.Tests
                 { "tenantId", "7" }, { "extName", ".txt" }, { "urlDraftFile", ws.Cloud + "/files/draft.txt?v=1" } });
             Assert.Equal("Draft for the demo label\n", File.ReadAllText(Path.Combine(ws.AppPath, "data", "draft_file", "7_draft.txt")));
             Assert.False(ws.Call("WebDraft/OpenDraftFile", new Dictionary<string, string> { { "urlDraftFile", ws.Cloud + "/files/none.txt" } }).GetProperty("ok").GetBoolean());
+            // a draft that is not on the print cloud is neither downloaded nor opened
+            string local = Path.Combine(ws.WorkDir, "local.txt");
+            File.WriteAllText(local, "local");
+            Assert.False(ws.Call("WebDraft/OpenDraftFile", new Dictionary<string, string> { { "tenantId", "8" }, { "urlDraftFile", new Uri(local).AbsoluteUri } }).GetProperty("ok").GetBoolean());
+            Assert.False(File.Exists(Path.Combine(ws.AppPath, "data", "draft_file", "8_local.txt")));
         }
 
         [Fact]

@@ -186,6 +186,31 @@ namespace Dalreza.Tests
         }
 
         [Fact]
+        public void PrintMonitorStopsRightAfterItIsMade()
+        {
+            for (int i = 0; i < 20; i++)
+            {
+                new PrinterMonitor().Stop();
+            }
+        }
+
+        [Fact]
+        public void PrintTest1ShowsTheEan13BarcodeAndSavesItAsABitmap()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "EAN_13.bmp");
+            File.Delete(file);
+            ws.OnUi(() =>
+            {
+                using (Dalreza.Test.PrintTest1 form = new Dalreza.Test.PrintTest1())
+                {
+                    typeof(Dalreza.Test.PrintTest1).GetMethod("btnEan13_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                    Assert.NotNull(Workstation.Field<PictureBox>(form, "picBarcode1D").Image);
+                }
+            });
+            Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 2));
+        }
+
+        [Fact]
         public void ClosingAsksToConfirmAndStopsPrintMonitors()
         {
             PrinterMonitorFactory.AddPrintTask("closing-test", 987654321);

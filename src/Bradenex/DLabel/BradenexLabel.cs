@@ -459,6 +459,8 @@ namespace Bradenex.DLabel
                 g.Clear(Color.Empty);
 
             }
+            g.Dispose();
+            image.Dispose();
         }
 
         /// <summary>
@@ -574,7 +576,7 @@ namespace Bradenex.DLabel
                     h = UtilPrinter.GetPrintPixelByMM(position.Height - frame.Width, dpiY);
 
                     Rectangle rec = new Rectangle(x, y, w, h);
-                    Pen pen = new Pen(frame.ForeColor, UtilPrinter.GetPrintPixelByMM(frame.Width, dpiX));
+                    using Pen pen = new Pen(frame.ForeColor, UtilPrinter.GetPrintPixelByMM(frame.Width, dpiX));
                     g.DrawRectangle(pen, rec);
                 }
 
@@ -588,43 +590,45 @@ namespace Bradenex.DLabel
                     h = UtilPrinter.GetPrintPixelByMM(position.Height - 2 * frame.Width, dpiY);
 
                     Rectangle rec = new Rectangle(x, y, w, h);
-                    SolidBrush brush = new SolidBrush(frame.FillColor);
+                    using SolidBrush brush = new SolidBrush(frame.FillColor);
                     g.FillRectangle(brush, rec);
                 }
             }
             else
             {
-                GraphicsPath path = new GraphicsPath();
+                using GraphicsPath path = new GraphicsPath();
 
-                // AddArc takes the bounding square of a full ellipse, so the diameter is 2 ×
-                // radius. The four corner arcs are added clockwise, starting at the top left.
+                // AddArc takes the bounding box of a full ellipse, so the diameter is 2 × radius:
+                // r pixels wide and h pixels high. The four corner arcs are added clockwise,
+                // starting at the top left.
                 r = 2 * UtilPrinter.GetPrintPixelByMM(frame.Radius, dpiX);
+                h = 2 * UtilPrinter.GetPrintPixelByMM(frame.Radius, dpiY);
                 x = UtilPrinter.GetPrintPixelByMM(frame.Width / 2f, dpiX);
-                y = UtilPrinter.GetPrintPixelByMM(frame.Width / 2f, dpiX);
-                path.AddArc(x, y, r, r, 180, 90);
+                y = UtilPrinter.GetPrintPixelByMM(frame.Width / 2f, dpiY);
+                path.AddArc(x, y, r, h, 180, 90);
                 x = UtilPrinter.GetPrintPixelByMM(position.Width - 2 * frame.Radius - frame.Width / 2f, dpiX);
-                y = UtilPrinter.GetPrintPixelByMM(frame.Width / 2f, dpiX);
-                path.AddArc(x, y, r, r, 270, 90);
+                y = UtilPrinter.GetPrintPixelByMM(frame.Width / 2f, dpiY);
+                path.AddArc(x, y, r, h, 270, 90);
                 x = UtilPrinter.GetPrintPixelByMM(position.Width - 2 * frame.Radius - frame.Width / 2f, dpiX);
-                y = UtilPrinter.GetPrintPixelByMM(position.Height - 2 * frame.Radius - frame.Width / 2f, dpiX);
-                path.AddArc(x, y, r, r, 0, 90);
+                y = UtilPrinter.GetPrintPixelByMM(position.Height - 2 * frame.Radius - frame.Width / 2f, dpiY);
+                path.AddArc(x, y, r, h, 0, 90);
                 x = UtilPrinter.GetPrintPixelByMM(frame.Width / 2f, dpiX);
-                y = UtilPrinter.GetPrintPixelByMM(position.Height - 2 * frame.Radius - frame.Width / 2f, dpiX);
-                path.AddArc(x, y, r, r, 90, 90);
+                y = UtilPrinter.GetPrintPixelByMM(position.Height - 2 * frame.Radius - frame.Width / 2f, dpiY);
+                path.AddArc(x, y, r, h, 90, 90);
 
                 path.CloseFigure();
 
                 // The fill is drawn before the stroke, so the outline stays on top.
                 if (frame.FillColor != Color.Empty)
                 {
-                    SolidBrush brush = new SolidBrush(frame.FillColor);
+                    using SolidBrush brush = new SolidBrush(frame.FillColor);
                     g.FillPath(brush, path);
                 }
 
                 if (frame.Width > 0)
                 {
                     
-                    Pen pen = new Pen(frame.ForeColor, UtilPrinter.GetPrintPixelByMM(frame.Width, dpiX));
+                    using Pen pen = new Pen(frame.ForeColor, UtilPrinter.GetPrintPixelByMM(frame.Width, dpiX));
                     g.DrawPath(pen, path);
                 }
             }
@@ -914,7 +918,7 @@ namespace Bradenex.DLabel
                 // encoder.
                 int minUnitWidth = head.MinUnitWidth > 0? UtilPrinter.GetPrintPixelByMil(head.MinUnitWidth, dpiX): 0;
                 img = Code128.GetImage(element.Value, head.CodeSet, head.IsGS1,
-                    rectangle.Width, rectangle.Width, element.font.BarcodeColor, Color.White, position.BarcodeAlign, minUnitWidth);
+                    rectangle.Width, rectangle.Height, element.font.BarcodeColor, Color.White, position.BarcodeAlign, minUnitWidth);
             }
             else
             {
@@ -925,6 +929,7 @@ namespace Bradenex.DLabel
             // The generated bitmap is scaled into the target rectangle, whatever its own pixel
             // size.
             g.DrawImage(img, rectangle, new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
+            img.Dispose();
             
             // A pure barcode has no human-readable text. EAN_13_D lays its digits out on the
             // module grid, and other types use a single line of text.

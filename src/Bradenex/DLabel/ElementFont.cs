@@ -37,8 +37,8 @@ namespace Bradenex.DLabel
         //使用元素字体数据来初始化元素字体.
         private void Init(string elementFontString)
         {
-            // A parse failure is shown and swallowed, which leaves mapFont null, so later property
-            // reads throw.
+            // A parse failure is shown and leaves an empty mapFont, so the properties read their
+            // defaults.
             try
             {
                 //初始化mapFont对象
@@ -47,6 +47,7 @@ namespace Bradenex.DLabel
             catch (Exception exc)
             {
                 BradeNex.Framework.Util.UtilMessage.ShowError(exc);
+                mapFont = new HashMap();
             }
         }
 
@@ -245,11 +246,11 @@ namespace Bradenex.DLabel
         {
             get
             {
-                // The default here is empty text, so a missing fontHeight makes Convert.ToSingle
-                // throw.
+                // A missing fontHeight uses the font's own line spacing in millimetres.
                 if (_fontHeight == -1)
                 {
-                    _fontHeight = Convert.ToSingle(mapFont.GetString("fontHeight", ""));
+                    string fontHeight = mapFont.GetString("fontHeight", "");
+                    _fontHeight = fontHeight.Equals("") ? this.Font.GetHeight(25.4f) : Convert.ToSingle(fontHeight);
                 }
 
                 return _fontHeight;

@@ -23,6 +23,7 @@ namespace Bradenex.DLabel
             catch (Exception e)
             {
                 UtilMessage.ShowError(e);
+                mapFrame = new HashMap();
             }
         }
 

@@ -34,8 +34,8 @@ namespace Bradenex.DLabel
         //使用元素数据来初始化元素
         private void Init(string elementHeadString)
         {
-            // A parse failure is shown and swallowed, which leaves mapHead null, so the first
-            // property read afterwards throws.
+            // A parse failure is shown and leaves an empty mapHead, so the properties read their
+            // defaults.
             try
             {
                 //初始化mapHead对象
@@ -44,6 +44,7 @@ namespace Bradenex.DLabel
             catch (Exception exc)
             {
                 BradeNex.Framework.Util.UtilMessage.ShowError(exc);
+                mapHead = new HashMap();
             }
         }
 

@@ -28,6 +28,7 @@ namespace Bradenex.DLabel
             }
             catch (Exception e){
                 UtilMessage.ShowError(e);
+                mapImage = new HashMap();
             }
         }
 
@@ -45,7 +46,8 @@ namespace Bradenex.DLabel
             set
             {
                 _url = value;
-                // Changing the URL drops the cached image, so the next get reloads it.
+                // Changing the URL disposes the cached image, so the next get reloads it.
+                if (_image != null) _image.Dispose();
                 _image = null;
             }
         }

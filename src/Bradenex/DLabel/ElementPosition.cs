@@ -28,6 +28,7 @@ namespace Bradenex.DLabel
             catch (Exception e)
             {
                 UtilMessage.ShowError(e);
+                mapPosition = new HashMap();
             }
         }
 
@@ -377,7 +378,7 @@ namespace Bradenex.DLabel
             {
                 if (_textAlign == null)
                 {
-                    _textAlign = mapPosition.GetString("textAlign");
+                    _textAlign = mapPosition.GetString("textAlign", "");
                 }
                 return _textAlign;
             }
@@ -393,7 +394,7 @@ namespace Bradenex.DLabel
             {
                 if (_verticalAlign == null)
                 {
-                    _verticalAlign = mapPosition.GetString("verticalAlign");
+                    _verticalAlign = mapPosition.GetString("verticalAlign", "");
                 }
                 return _verticalAlign;
             }

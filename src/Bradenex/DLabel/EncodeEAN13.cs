@@ -46,6 +46,8 @@ namespace Bradenex.DLabel
             Graphics g = Graphics.FromImage(image);
             SolidBrush brush = new SolidBrush(elFont.Color);
             EncodeEAN13.DrawLine(g, binString, lineWidth, brush, heightLineShort, heightLineLong);
+            brush.Dispose();
+            g.Dispose();
 
             return image;
         }

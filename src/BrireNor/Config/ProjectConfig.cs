@@ -522,8 +522,13 @@ namespace BrireNor.Config
                             BradenexPrinter[] printers = JsonSerializer.Deserialize<BradenexPrinter[]>(iniContent, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                             foreach (BradenexPrinter printer in printers)
                             {
-                                // Add throws on a duplicate Name. That is caught below, so
-                                // printers after the duplicate are dropped.
+                                // An entry without a name, or with the name of an earlier one, is
+                                // logged and skipped; the printers after it still load.
+                                if (UtilString.IsEmpty(printer.Name) || _dosyPrinters.ContainsKey(printer.Name))
+                                {
+                                    Log.Error("printer.ini 中的打印设备名称为空或重复，已忽略：" + printer.Name);
+                                    continue;
+                                }
                                 _dosyPrinters.Add(printer.Name, printer);
                             }
                         }

@@ -50,7 +50,8 @@ namespace Dalreza.PrintWorker
 
             if (ProjectConfig.AUTO_HIDE_TO_TRAY)
             {
-                Hide();
+                // Hidden once the form has been shown: a Hide during Load is undone by the show.
+                Shown += delegate { Hide(); };
             }
 
             if (ProjectConfig.DEBUG)

@@ -42,8 +42,10 @@ namespace Dalreza.PrintWorker
             dLabel = new BradenexLabel();
             // 初始化并启动线程
             thread = new Thread(MainLoop);
-            // The thread starts at once and polls the queue, so a task can be added straight after
+            // Running from here on, so Stop may be called straight after construction. The thread
+            // starts at once and polls the queue, so a task can be added straight after
             // construction.
+            FLAG_MONITOR_RUNNING = true;
             thread.Start();
         }
 
@@ -60,8 +62,6 @@ namespace Dalreza.PrintWorker
         /// </summary>
         public void MainLoop()
         {
-            // Stop refuses to run until this is set, so calling Stop right after construction can
-            // throw "has stopped".
             FLAG_MONITOR_RUNNING = true;
 
             // The stop flag is checked only between jobs, so a job already in progress always runs
@@ -247,8 +247,8 @@ namespace Dalreza.PrintWorker
         /// <param name="dataString"></param>
         private void ExecPrintTask_DedicatedPrinter(BradenexPrinter dPrinter, String labelCode, String dataString)
         {
-            // Brand matching uses UtilString.Equals; an unknown brand is only logged, and the task
-            // is still counted in the finally block.
+            // Brand matching uses UtilString.Equals; an unknown brand fails the task, which is still
+            // counted in the finally block.
             if (UtilString.Equals(dPrinter.Brand, "File"))
             {
                 // printer printfile
@@ -271,7 +271,7 @@ namespace Dalreza.PrintWorker
             }
             else
             {
-                Log.Error("打印设备（" + dPrinter.Name + "）的设备品牌（" + dPrinter.Brand + "）暂不支持，请与软件提供商联系。");
+                throw new Exception("打印设备（" + dPrinter.Name + "）的设备品牌（" + dPrinter.Brand + "）暂不支持，请与软件提供商联系。");
             }
         }
     }

@@ -59,6 +59,7 @@ namespace Dalreza.Test
 
         private void button2_Click(object sender, EventArgs e)
         {
+            page = 1;
             int w = BradeNex.Framework.Util.UtilPrinter.GetPaperSizeByMM(100);
             int h = BradeNex.Framework.Util.UtilPrinter.GetPaperSizeByMM(80);
 
@@ -86,7 +87,7 @@ namespace Dalreza.Test
             // Reached only when pages is 6 or more, so the job lookup runs at most once per print.
             if (page == 6)
             {
-                BradeNex.Framework.Util.PrintJob job1 = BradeNex.Framework.Util.UtilPrinter.GetPrintJob("我的打印任务0011");
+                BradeNex.Framework.Util.PrintJob job1 = BradeNex.Framework.Util.UtilPrinter.GetPrintJob(((PrintDocument)sender).DocumentName);
                 if (job1 != null)
                 {
                     BradeNex.Framework.Util.UtilMessage.ShowMessage("找到打印任务，当前任务已经打印到第 " + job1.TotalPages.ToString() + "页。");
@@ -109,8 +110,11 @@ namespace Dalreza.Test
             int pyRight = BradeNex.Framework.Util.UtilPrinter.GetPrintPixelByMM(span, e.Graphics.DpiX);
             int pxBM = BradeNex.Framework.Util.UtilPrinter.GetPrintPixelByMM(x, e.Graphics.DpiX);
 
-            e.Graphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Red, 3), pyLeft, 150, pyLeft + pyRight, 150);
-            e.Graphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Blue, 3), 0, pxBM, pyRight, pxBM);
+            using (System.Drawing.Pen penRed = new System.Drawing.Pen(System.Drawing.Color.Red, 3), penBlue = new System.Drawing.Pen(System.Drawing.Color.Blue, 3))
+            {
+                e.Graphics.DrawLine(penRed, pyLeft, 150, pyLeft + pyRight, 150);
+                e.Graphics.DrawLine(penBlue, 0, pxBM, pyRight, pxBM);
+            }
 
             // Post-increment: page is compared before it advances. With pages = 3, pages 1 and 2
             // ask for more and page 3 ends the job; any value of 1 or less prints one page.
@@ -195,13 +199,14 @@ namespace Dalreza.Test
             // EAN-13 input needs a valid check digit, or ZXing throws. For 6914973607828: odd
             // places sum to 27, even to 35, and 27 + 3×35 = 132, so the check digit is 8.
             System.Drawing.Bitmap bitmap = writer.Write(sn);
-            // If saving fails, the exception comes before the picture box is updated.
-            bitmap.Save("c:\\EAN_13.bmp");
+            // Saved as a bitmap file in the user's temporary folder, which the user may write to.
+            bitmap.Save(Path.Combine(Path.GetTempPath(), "EAN_13.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
             this.picBarcode1D.Image = bitmap;
         }
 
         public void Print(string[,] data)
         {
+            page = 1;
             int w = BradeNex.Framework.Util.UtilPrinter.GetPaperSizeByMM(100);
             int h = BradeNex.Framework.Util.UtilPrinter.GetPaperSizeByMM(80);
 
@@ -226,10 +231,13 @@ namespace Dalreza.Test
             int pyRight = BradeNex.Framework.Util.UtilPrinter.GetPrintPixelByMM(span, e.Graphics.DpiX);
             int pxBM = BradeNex.Framework.Util.UtilPrinter.GetPrintPixelByMM(x, e.Graphics.DpiX);
 
-            e.Graphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Red, 3), pyLeft, 150, pyLeft + pyRight, 150);
-            // Second line runs diagonally from the red line's start up to the top edge at its far
-            // end.
-            e.Graphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Blue, 3), pyLeft, 150, pyLeft + pyRight, 0);
+            using (System.Drawing.Pen penRed = new System.Drawing.Pen(System.Drawing.Color.Red, 3), penBlue = new System.Drawing.Pen(System.Drawing.Color.Blue, 3))
+            {
+                e.Graphics.DrawLine(penRed, pyLeft, 150, pyLeft + pyRight, 150);
+                // Second line runs diagonally from the red line's start up to the top edge at its
+                // far end.
+                e.Graphics.DrawLine(penBlue, pyLeft, 150, pyLeft + pyRight, 0);
+            }
             if (page++ < this.pages)
             {
                 e.HasMorePages = true;

@@ -68,12 +68,15 @@ namespace PrintWorker.Controller
                     }
                 }
 
-                MemoryStream stream = new MemoryStream();
-                image.Save(stream, ImageFormat.Png);
-                byte[] buffer = new byte[stream.Length];//从流中读取字节
-                stream.Position = 0;
-                stream.Read(buffer, 0, (int)stream.Length);
-                stream.Close();
+                byte[] buffer;
+                using (image)
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    image.Save(stream, ImageFormat.Png);
+                    buffer = new byte[stream.Length];//从流中读取字节
+                    stream.Position = 0;
+                    stream.Read(buffer, 0, (int)stream.Length);
+                }
 
                 base64 = "data:image/png;base64," + Convert.ToBase64String(buffer);
 

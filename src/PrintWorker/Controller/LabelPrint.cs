@@ -115,12 +115,17 @@ namespace PrintWorker.Controller
             {
                 BarTenderPreview.frmBtPreview.Hide();
                 Log.Error("BarTender组件初始化失败。");
+                Err("BarTender组件初始化失败。");
                 return;
             }
 
             string strError = BarTenderPreview.frmBtPreview.PreviewLabel(
                 BarTenderPreview.btHelper.LabelFile, BarTenderPreview.btHelper.DataFilePreview, labelId, labelSummary, printerName);
-            if (strError.Length > 0) Err(strError);
+            if (strError.Length > 0)
+            {
+                Err(strError);
+                return;
+            }
 
             if (print)
             {

@@ -19,6 +19,15 @@ namespace PrintWorker.Controller
             string FilePath = UtilFile.Combine(DraftPath, FileName);
             try
             {
+                //只下载、打开打印云服务（BradeNexSV、BradeNexUI）上的设计稿
+                string origin = new Uri(urlDraftFile).GetLeftPart(UriPartial.Authority);
+                if (!UtilString.Equals(origin, new Uri(BrireNor.Config.ProjectConfig.BradeNexSV).GetLeftPart(UriPartial.Authority))
+                    && !UtilString.Equals(origin, new Uri(BrireNor.Config.ProjectConfig.BradeNexUI).GetLeftPart(UriPartial.Authority)))
+                {
+                    Err("设计稿地址不在打印云服务上：" + urlDraftFile);
+                    return;
+                }
+
                 if (!System.IO.File.Exists(FilePath))
                 {
                     if (!UtilUrl.DownloadFile(urlDraftFile, FilePath))

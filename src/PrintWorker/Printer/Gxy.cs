@@ -4,6 +4,7 @@ using BradeNex.Framework.Util;
 using BrireNor.Config;
 using System;
 using System.Net.Sockets;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Windows.Forms;
 
@@ -58,7 +59,7 @@ namespace PrintWorker.Printer
                     data = outputTemplet;
                     for (int indexField = 0; indexField < fieldNum; indexField++)
                     {
-                        data = data.Replace(fields[indexField], fieldValues[indexField]);
+                        data = data.Replace(fields[indexField], JsonEncodedText.Encode(fieldValues[indexField], JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString());
                     }
 
                     cmds[indexData] = "{\"KEY\": 67, \"DATA\": " + data + "}";

@@ -90,17 +90,19 @@ namespace PrintWorker.Printer
                 UtilTcpClient.SendData(tcpClient, data);
                 Log.Info("发送打印数据：" + data);
                 rs = UtilTcpClient.ReceiveData(tcpClient);
-                if (rs.Equals("\u0002Receive_OK\u0003"))
+                if (rs.Equals("\u0002$Receive_OK\u0003"))
                 {
                     Log.Info("打印数据发送成功");
                 }
                 else if (rs.Equals("\u0002$Receive_Error\u0003"))
                 {
-                    Log.Info("打印数据发送失败：数据非法或格式不正确");
+                    Log.Error("打印数据发送失败：数据非法或格式不正确");
+                    return;
                 }
                 else if (rs.Equals("\u0002$SysNoReady\u0003"))
                 {
-                    Log.Info("打印数据发送失败：系统已退出打标对话框");
+                    Log.Error("打印数据发送失败：系统已退出打标对话框");
+                    return;
                 }
                 else
                 {

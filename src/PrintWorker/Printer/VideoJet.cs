@@ -63,7 +63,15 @@ namespace PrintWorker.Printer
             TcpClient tcpClient = UtilTcpClient.GetTcpClient(dPrinter.Ip, dPrinter.Port);
             if (tcpClient != null)
             {
-                UtilTcpClient.SendData(tcpClient, cmd);
+                try
+                {
+                    UtilTcpClient.SendData(tcpClient, cmd);
+                }
+                catch
+                {
+                    UtilTcpClient.CloseTcpClient(tcpClient);
+                    throw;
+                }
                 Log.Info("成功发送打印数据");
 
                 Thread receiveThread = new Thread(new ParameterizedThreadStart(ReceiveThread));
