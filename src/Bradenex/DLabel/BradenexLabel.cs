@@ -195,14 +195,14 @@ namespace Bradenex.DLabel
             }
             else
             {
-                int paperWith = UtilPrinter.GetPaperSizeByMM(this.pageWidth);
+                int paperWidth = UtilPrinter.GetPaperSizeByMM(this.pageWidth);
                 int paperHeight = UtilPrinter.GetPaperSizeByMM(this.pageHeight);
 
-                PaperSize paperSize = new PaperSize(paperWith.ToString() + "*" + paperHeight.ToString(), paperWith, paperHeight);
+                PaperSize paperSize = new PaperSize(paperWidth.ToString() + "*" + paperHeight.ToString(), paperWidth, paperHeight);
                 // Landscape swaps the paper width and height. The content is then rotated back in
                 // Pd_PrintPage.
                 if (landscape)
-                    paperSize = new PaperSize(paperHeight.ToString() + "*" + paperWith.ToString(), paperHeight, paperWith);
+                    paperSize = new PaperSize(paperHeight.ToString() + "*" + paperWidth.ToString(), paperHeight, paperWidth);
                     
                 PrintDocument pd = new PrintDocument();
                 pd.DefaultPageSettings.PaperSize = paperSize;
@@ -663,13 +663,13 @@ namespace Bradenex.DLabel
         {
             Font font = new Font("Arial", 7.5f, FontStyle.Regular);
             SizeF size = g.MeasureString("ALabel", font);
-            System.Drawing.Brush focreColor = new SolidBrush(Color.LightGray);
+            System.Drawing.Brush brush = new SolidBrush(Color.LightGray);
             Rectangle rec = new Rectangle()
             {
                 X = (int)(UtilPrinter.GetPrintPixelByMM(this.labelWidth, dpiX) - size.Width),
                 Y = (int)(UtilPrinter.GetPrintPixelByMM(this.labelHeight, dpiX) - size.Height)
             };
-            g.DrawString("ALabel", font, focreColor, rec);
+            g.DrawString("ALabel", font, brush, rec);
         }
 
         private void DrawSingleLine(Graphics g, BradenexLabelElement element, ElementPosition position, ElementFont font)

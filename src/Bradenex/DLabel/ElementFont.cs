@@ -174,17 +174,17 @@ namespace Bradenex.DLabel
         }
 
         //保存该元素的字体是否可换行
-        private int _wrodWrap = -1;
+        private int _wordWrap = -1;
         
         public bool WordWrap
         {
             get
             {
-                if (_wrodWrap == -1)
+                if (_wordWrap == -1)
                 {
-                    _wrodWrap = mapFont.GetBool("wordWrap", false) ? 1 : 0;
+                    _wordWrap = mapFont.GetBool("wordWrap", false) ? 1 : 0;
                 }
-                return _wrodWrap == 1;
+                return _wordWrap == 1;
             }
         }
 

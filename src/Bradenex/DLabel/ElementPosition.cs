@@ -442,7 +442,7 @@ namespace Bradenex.DLabel
             return _rectangleFrame;
         }
 
-        private bool blRectangeImageZoom = false;
+        private bool blRectangleImageZoom = false;
         private Rectangle _rectangleImageZoom;
         /// <summary>
         /// Fits the image into the content rectangle while keeping its aspect ratio. The axis with
@@ -450,7 +450,7 @@ namespace Bradenex.DLabel
         /// </summary>
         public Rectangle GetRectangleImageZoom(float dpiX, float dpiY, float frameWidth, int imgWidth, int imgHeight)
         {
-            if (! blRectangeImageZoom)
+            if (! blRectangleImageZoom)
             {
                 _rectangleImageZoom = GetRectangleImage(dpiX, dpiY, frameWidth);
 
@@ -458,49 +458,48 @@ namespace Bradenex.DLabel
                 float imageRatio = imgWidth * 1.0f / (imgHeight * 1.0f);
                 float positionRatio = (_rectangleImageZoom.Width) * 1.0f / (_rectangleImageZoom.Height * 1.0f);
                 // The image is wider than the box, so height shrinks. For example, a 200x100 box
-                // with a 4:1 image gives a height of 200 / 4 = 50. The variable named
-                // deformationWidth actually holds that height.
+                // with a 4:1 image gives a height of 200 / 4 = 50.
                 if (imageRatio > positionRatio)
                 {
-                    deformationWidth = Convert.ToInt32(_rectangleImageZoom.Width / imageRatio);
+                    deformationHeight = Convert.ToInt32(_rectangleImageZoom.Width / imageRatio);
 
                     if (VerticalAlign.Equals("middle"))    //垂直对齐方式居中
                     {
-                        _rectangleImageZoom.Y += (_rectangleImageZoom.Height - deformationWidth) / 2;
-                        _rectangleImageZoom.Height = deformationWidth;
+                        _rectangleImageZoom.Y += (_rectangleImageZoom.Height - deformationHeight) / 2;
+                        _rectangleImageZoom.Height = deformationHeight;
                     }
                     else if (VerticalAlign.Equals("bottom"))    //垂直对齐方式bottom
                     {
-                        _rectangleImageZoom.Y += _rectangleImageZoom.Height - deformationWidth;
-                        _rectangleImageZoom.Height = deformationWidth;
+                        _rectangleImageZoom.Y += _rectangleImageZoom.Height - deformationHeight;
+                        _rectangleImageZoom.Height = deformationHeight;
                     }
                     else
                     {
-                        _rectangleImageZoom.Height = deformationWidth;
+                        _rectangleImageZoom.Height = deformationHeight;
                     }
                 }
                 else
                 {
                     // The image is narrower than the box, so width shrinks. For example, a 100x100
                     // box with a 1:2 image gives a width of 100 * 0.5 = 50.
-                    deformationHeight = Convert.ToInt32(_rectangleImageZoom.Height * imageRatio);
+                    deformationWidth = Convert.ToInt32(_rectangleImageZoom.Height * imageRatio);
 
                     if (TextAlign.Equals("center"))    //水平对齐方式居中
                     {
-                        _rectangleImageZoom.X += (_rectangleImageZoom.Width - deformationHeight) / 2;
-                        _rectangleImageZoom.Width = deformationHeight;
+                        _rectangleImageZoom.X += (_rectangleImageZoom.Width - deformationWidth) / 2;
+                        _rectangleImageZoom.Width = deformationWidth;
                     }
                     else if (TextAlign.Equals("right"))  //水平对齐方式居右
                     {
-                        _rectangleImageZoom.X += _rectangleImageZoom.Width - deformationHeight;
-                        _rectangleImageZoom.Width = deformationHeight;
+                        _rectangleImageZoom.X += _rectangleImageZoom.Width - deformationWidth;
+                        _rectangleImageZoom.Width = deformationWidth;
                     }
                     else
                     {
-                        _rectangleImageZoom.Width = deformationHeight;
+                        _rectangleImageZoom.Width = deformationWidth;
                     }
                 }
-                blRectangeImageZoom = true;
+                blRectangleImageZoom = true;
             }
             return _rectangleImageZoom;
         }
@@ -511,14 +510,14 @@ namespace Bradenex.DLabel
         /// Offsets are relative to the element's own frame, not the page. Each side loses the frame
         /// width and its margin. The first call's arguments are cached.
         /// </summary>
-        public Rectangle GetRectangleImage(float dpiX, float dpiY, float framewWidth)
+        public Rectangle GetRectangleImage(float dpiX, float dpiY, float frameWidth)
         {
             if (!blRectangleImage)
             {
-                float left = framewWidth + MarginLeft;
-                float top = framewWidth + MarginTop;
-                float width = Width - 2 * framewWidth - MarginLeft - MarginRight;
-                float height = Height - 2 * framewWidth - MarginTop - MarginBottom;
+                float left = frameWidth + MarginLeft;
+                float top = frameWidth + MarginTop;
+                float width = Width - 2 * frameWidth - MarginLeft - MarginRight;
+                float height = Height - 2 * frameWidth - MarginTop - MarginBottom;
 
                 _rectangleImage = new System.Drawing.Rectangle()
                 {

@@ -70,11 +70,11 @@ namespace Dalreza.BarTender
                 mDataFileTemplet = UtilFile.Combine(destPath, mDataFileTemplet);
 
                 // 生成预览数据文件
-                String anotherName = UtilFile.GetPreName(mDataFileTemplet);
+                String preName = UtilFile.GetPreName(mDataFileTemplet);
                 String exName = UtilFile.GetExtName(mDataFileTemplet);
                 // For example, a template "a.csv" gives the preview file "a_preview.csv" in the
                 // same folder.
-                mDataFilePreview = UtilFile.Combine(destPath, anotherName + "_preview" + exName);
+                mDataFilePreview = UtilFile.Combine(destPath, preName + "_preview" + exName);
             }
         }
 

@@ -87,10 +87,10 @@ namespace Dalreza.Test
             // Reached only when pages is 6 or more, so the job lookup runs at most once per print.
             if (page == 6)
             {
-                BradeNex.Framework.Util.PrintJob job1 = BradeNex.Framework.Util.UtilPrinter.GetPrintJob(((PrintDocument)sender).DocumentName);
-                if (job1 != null)
+                BradeNex.Framework.Util.PrintJob job = BradeNex.Framework.Util.UtilPrinter.GetPrintJob(((PrintDocument)sender).DocumentName);
+                if (job != null)
                 {
-                    BradeNex.Framework.Util.UtilMessage.ShowMessage("找到打印任务，当前任务已经打印到第 " + job1.TotalPages.ToString() + "页。");
+                    BradeNex.Framework.Util.UtilMessage.ShowMessage("找到打印任务，当前任务已经打印到第 " + job.TotalPages.ToString() + "页。");
                 }
                 else
                 {
