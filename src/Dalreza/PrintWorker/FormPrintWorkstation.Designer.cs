@@ -87,7 +87,7 @@ namespace Dalreza.PrintWorker
             this.rtbLog.TabIndex = 9;
             this.rtbLog.TabStop = false;
             this.rtbLog.Text = "rtbLog";
-            this.rtbLog.DoubleClick += new System.EventHandler(this.richTextBox1_DoubleClick);
+            this.rtbLog.DoubleClick += new System.EventHandler(this.rtbLog_DoubleClick);
             // 
             // menuMain
             // 

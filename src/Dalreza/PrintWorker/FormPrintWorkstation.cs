@@ -257,7 +257,7 @@ namespace Dalreza.PrintWorker
             FormResize();
         }
 
-        private void richTextBox1_DoubleClick(object sender, EventArgs e)
+        private void rtbLog_DoubleClick(object sender, EventArgs e)
         {
             // Both indices reset together so the next line lands in slot 0 and the buffer is
             // treated as empty.

@@ -10,7 +10,7 @@ namespace PrintWorker.Controller
     public class Label : HttpServletBase
     {
         [RequestMapping("/CacheTemplet")]
-        public void GetPrinterList()
+        public void CacheTemplet()
         {
             string labelCode = Para("labelCode", "");
             string labelString = Para("labelString", "");
