@@ -745,7 +745,7 @@ namespace Bradenex.DLabel
                             - 2 * frame.Width 
                             - position.MarginLeft 
                             - position.MarginRight, dpiX) 
-                            + sizeString.MarginLeft + sizeString.MarginRight*1;
+                            + sizeString.MarginLeft + sizeString.MarginRight;
             int count = element.Text.Length;
             int start = 0;
             char[] chars = element.Text.ToCharArray();
@@ -1018,17 +1018,19 @@ namespace Bradenex.DLabel
 
                 // PDF_417 replaces the options object, so the margin hint added above is lost.
                 // That is why Margin and every other setting are set again here.
-                option = new ZXing.PDF417.PDF417EncodingOptions();
-                ((ZXing.PDF417.PDF417EncodingOptions)option).AspectRatio = ZXing.PDF417.Internal.PDF417AspectRatio.A4;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).Compact = false;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).Compaction = ZXing.PDF417.Internal.Compaction.AUTO;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).DisableECI = true;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).ErrorCorrection = ZXing.PDF417.Internal.PDF417ErrorCorrectionLevel.AUTO;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).PureBarcode = true;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).GS1Format = isGS1;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).Width = widthPixel;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).Height = heightPixel;
-                ((ZXing.PDF417.PDF417EncodingOptions)option).Margin = 0;    //当 width、height不为0 时，忽略 Margin
+                option = new ZXing.PDF417.PDF417EncodingOptions
+                {
+                    AspectRatio = ZXing.PDF417.Internal.PDF417AspectRatio.A4,
+                    Compact = false,
+                    Compaction = ZXing.PDF417.Internal.Compaction.AUTO,
+                    DisableECI = true,
+                    ErrorCorrection = ZXing.PDF417.Internal.PDF417ErrorCorrectionLevel.AUTO,
+                    PureBarcode = true,
+                    GS1Format = isGS1,
+                    Width = widthPixel,
+                    Height = heightPixel,
+                    Margin = 0    //当 width、height不为0 时，忽略 Margin
+                };
             }
             else if (UtilString.Equals(barcodeType, "CODE_128"))
             {

@@ -455,8 +455,8 @@ namespace Bradenex.DLabel
                 _rectangleImageZoom = GetRectangleImage(dpiX, dpiY, frameWidth);
 
                 int deformationWidth, deformationHeight;
-                float imageRatio = imgWidth * 1.0f / (imgHeight * 1.0f);
-                float positionRatio = (_rectangleImageZoom.Width) * 1.0f / (_rectangleImageZoom.Height * 1.0f);
+                float imageRatio = imgWidth * 1.0f / imgHeight;
+                float positionRatio = _rectangleImageZoom.Width * 1.0f / _rectangleImageZoom.Height;
                 // The image is wider than the box, so height shrinks. For example, a 200x100 box
                 // with a 4:1 image gives a height of 200 / 4 = 50.
                 if (imageRatio > positionRatio)

@@ -133,7 +133,7 @@ namespace Bradenex.DLabel
             Rectangle r = new Rectangle(lineWidth * MIN_SPACE_WIDTH, 0, lineWidth, 1);
             for (int i = 0; i < vals.Length; i++)
             {
-                if (((string)vals[i]).Equals("1"))
+                if (vals[i].Equals("1"))
                 {
                     // Guard modules 0-2, 45-49 and 92-94 are drawn at full height. Data modules
                     // stop short to leave room for the digits.

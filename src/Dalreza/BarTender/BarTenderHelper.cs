@@ -209,8 +209,7 @@ namespace Dalreza.BarTender
             // 字典解析数据
             ArrayList[] arrLists = JsonSerializer.Deserialize<ArrayList[]>(dataString);
 
-            // array size
-            int arrSize = (int)arrLists.Length - 1;
+            int arrSize = arrLists.Length - 1;
 
             // arrItems
             ArrayList arrItem;

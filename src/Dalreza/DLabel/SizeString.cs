@@ -44,7 +44,7 @@ namespace Dalreza.DLabel
             marginLeftRight = tempCharSize.Width * 2F - tempStringSize.Width;
             // Splits evenly: if "A" measures 12 and "AA" 20, the padding is 4, giving 2 on each
             // side.
-            marginRight = marginLeftRight * 1F / 2;
+            marginRight = marginLeftRight / 2;
             marginLeft = marginRight;
             sizeHeight = tempCharSize.Height;
 

@@ -438,7 +438,7 @@ namespace Dalreza.PrintWorker
                 for (int i = 0; i < this.tabPreviewArray.TabPages.Count; i++)
                 {
                     TabPage page = tabPreviewArray.TabPages[i];
-                    if (((TabPage)page).Text == printName)
+                    if (page.Text == printName)
                     {
                         target = page;
                         break;
@@ -458,9 +458,7 @@ namespace Dalreza.PrintWorker
                 this.tabPreviewArray.SelectedTab = target;
 
                 // Yields null if the page's first control is not a WebView2.
-                WebView2 result = target.Controls[0] as WebView2;
-
-                return result;
+                return target.Controls[0] as WebView2;
             }
             catch (Exception e)
             {

@@ -51,7 +51,6 @@ namespace PrintWorker.Controller
                         int minUnitWidthPixel = minUnitWidthMil > 0 ? UtilPrinter.GetPrintPixelByMil(minUnitWidthMil, point) : 0;
                         string barcodeAlign = Para("barcodeAlign", "");
                         string barcodeColor = Para("barcodeColor", "");
-                        string strFont = Para("elementFont", "");
                         string codeSet = Para("codeSet", "");
                         Color foreColor = Color.Black;
                         if (barcodeColor != null && !barcodeColor.Equals(""))

@@ -29,7 +29,7 @@ namespace PrintWorker.Controller
                 Ok("request", request);
 
                 List<string> printers = UtilPrinter.GetPrinters();
-                Ok("printers", UtilPrinter.GetPrinters());
+                Ok("printers", printers);
             }
             catch(Exception ex)
             {

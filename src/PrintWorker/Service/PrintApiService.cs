@@ -72,8 +72,7 @@ namespace PrintWorker.Service
             Hashtable htPara = new Hashtable { { "labelString", labelString },{ "dataString", dataStringRaw } };
             string para = UtilJson.SerializeHashtable(htPara);
             var webView = ProjectConfig.FormPW.GetWebView(printerName);
-            string dataString = await webView.CoreWebView2.ExecuteScriptAsync("getElementDataByFieldData(" + para + ")");
-            return dataString;
+            return await webView.CoreWebView2.ExecuteScriptAsync("getElementDataByFieldData(" + para + ")");
         }
     }
 }
