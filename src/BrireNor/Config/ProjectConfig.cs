@@ -143,7 +143,7 @@ namespace BrireNor.Config
                 // first probe.
                 Log.Error("缺少WebView2 Runtime，请安装。");
                 return false;
-            };
+            }
         }
 
 

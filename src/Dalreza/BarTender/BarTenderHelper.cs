@@ -211,7 +211,6 @@ namespace Dalreza.BarTender
 
             int arrSize = arrLists.Length - 1;
 
-            // arrItems
             ArrayList arrItem;
             // Element 0 holds the column names and each later element is one data row in the same
             // column order.

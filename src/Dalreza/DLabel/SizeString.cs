@@ -24,23 +24,17 @@ namespace Dalreza.DLabel
         /// </summary>
         public SizeString(Graphics g, String text, Font font, float dpiY)
         {
-            // strings
             // info:  一个字，如果计算出来的 Width 是不准确的，而计算出来的 Height 是准确的（坑）
             if (text.Equals(""))
                 text = "汉字";
 
-            // temp char
             String tempChar = text.Substring(0, 1);
-            // temp string
             String tempString = tempChar + tempChar;
 
-            // tempCharSize
             SizeF tempCharSize = g.MeasureString(tempChar, font);
 
-            // tempStringSize
             SizeF tempStringSize = g.MeasureString(tempString, font);
 
-            // marginLeftRight
             marginLeftRight = tempCharSize.Width * 2F - tempStringSize.Width;
             // Splits evenly: if "A" measures 12 and "AA" 20, the padding is 4, giving 2 on each
             // side.
@@ -48,17 +42,13 @@ namespace Dalreza.DLabel
             marginLeft = marginRight;
             sizeHeight = tempCharSize.Height;
 
-            // fontHeight
             fontHeight = UtilPrinter.GetPrintPixelByFont(font.Size, dpiY);
             // The extra vertical space MeasureString adds beyond the printed font height at dpiY.
             fontMarginTopBottom = sizeHeight - fontHeight;
 
-            // widht
             SizeF stringSize = g.MeasureString(text, font);
-            // width
             width = stringSize.Width;
 
-            // clientWidth
             clientWidth = width - marginLeftRight;
         }
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text.Json;
 using System.Threading;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 
 namespace Dalreza.PrintWorker
 {
