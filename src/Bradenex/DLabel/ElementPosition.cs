@@ -562,7 +562,7 @@ namespace Bradenex.DLabel
                         left = UtilPrinter.GetPrintPixelByMM(frame.Width + MarginLeft, dpiX) - 1.5f * sizeS.MarginLeftRight;
                     } else if (TextAlign.Equals("center"))  //水平对齐方式居中
                     {
-                        left = UtilPrinter.GetPrintPixelByMM(frame.Width + MarginLeft, dpiX) - 1 * sizeS.MarginLeftRight;
+                        left = UtilPrinter.GetPrintPixelByMM(frame.Width + MarginLeft, dpiX) - sizeS.MarginLeftRight;
                     }
                     else
                     {
@@ -627,7 +627,7 @@ namespace Bradenex.DLabel
                     }
                     else if (TextAlign.Equals("center"))    //水平对齐方式居中
                     {
-                        left = UtilPrinter.GetPrintPixelByMM(frame.Width + MarginLeft, dpiX) - 1 * sizeS.MarginLeftRight;
+                        left = UtilPrinter.GetPrintPixelByMM(frame.Width + MarginLeft, dpiX) - sizeS.MarginLeftRight;
                     }
                     else
                     {
